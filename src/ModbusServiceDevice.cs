@@ -85,6 +85,10 @@ namespace PelviVio
 		}
 
 		public static readonly ushort DEVICETYPE_REG = 0;
+		public enum MB_FUNCTIONS
+		{
+			WRITE_SINGLE_HREGISTER = 6,
+		}
         public List<MB_WRITE_ITEM> mbWriteItems;
         private DEVICE_TYPE _DeviceType;
         private DEVICE_TYPE newDeviceType = 0;

@@ -377,7 +377,7 @@ namespace PelviVio
                         {
                             d.FlagUpdateData = true;
                             retCom = false;
-                            DeviceDataChanged(d.Id, d);
+                            DeviceDataChanged(d.Id, (IDeviceData)d);
                         }
                     }
                     else
@@ -535,16 +535,15 @@ namespace PelviVio
             line = line.Trim();
             if (line.Length == 0) return (true);
             if (line[0] == '#') return (true);
-            // The whole line is lowercased, so option names match in any case and every value
-            // reaches the reader in lowercase.
-            line = line.ToLower();
+            // Option names are lowercased, so they match in any case; values keep their case,
+            // which a Linux port name needs, and the readers below compare them in lowercase.
             if (line.Contains("="))
             {
                 // Only the first "=" splits the line; later ones stay in the value.
                 int index = line.IndexOf("=");
                 option = line.Substring(0, index);
                 value = line.Substring(index + 1);
-                option = option.Trim();
+                option = option.Trim().ToLower();
                 value = value.Trim();
                 return (true);
             }
@@ -609,12 +608,12 @@ namespace PelviVio
                                 txt.ProgLang = txt.Language.EN;
                             break;
                         case "com_port":
-                            // The value arrives lowercased, so it is uppercased back for port
-                            // names and the prefix checks.
-                            com_port_new.portName = value.ToUpper();
+                            // COM names are uppercased; a Linux device path is case-sensitive
+                            // and keeps its case.
+                            com_port_new.portName = IsLinux() ? value : value.ToUpper();
                             if (IsLinux())
                             {
-                                if (com_port_new.portName.IndexOf("/DEV/TTY") < 0)
+                                if (com_port_new.portName.IndexOf("/dev/tty") < 0)
                                     error = true;
                             }
                             else if (com_port_new.portName.IndexOf("COM") < 0)
@@ -676,7 +675,7 @@ namespace PelviVio
                             // An unrecognised debug level is ignored and the current level stays.
                             foreach (Dbg.LVL lev in Enum.GetValues(typeof(Dbg.LVL)))
                             {
-                                if (value == Dbg.Level2Str(lev))
+                                if (value.ToLower() == Dbg.Level2Str(lev))
                                 {
                                     Dbg.LogLevel = lev;
                                     break;
@@ -742,7 +741,7 @@ namespace PelviVio
             SW.WriteLine("debug_level = " + Dbg.Level2Str(Dbg.LogLevel));
             SW.WriteLine();
             SW.WriteLine("# Com port settings:");
-            SW.WriteLine("com_port = " + ComPort.portName.ToUpper());
+            SW.WriteLine("com_port = " + (IsLinux() ? ComPort.portName : ComPort.portName.ToUpper()));
             SW.WriteLine("baudrate = " + ComPort.baudrate.ToString());
             SW.WriteLine("parity = " + ComPort.parity.ToString());
             SW.WriteLine("stop_bits = " + ComPort.stopBits.ToString());
@@ -750,8 +749,8 @@ namespace PelviVio
             SW.WriteLine("interval = " + PollInterval.ToString());
             SW.WriteLine();
             SW.WriteLine("# Language:");
-            // The key is written as "Lang"; the reader lowercases lines, so it reads back as
-            // "lang".
+            // The key is written as "Lang"; the reader lowercases option names, so it reads back
+            // as "lang".
             SW.WriteLine("Lang = " + (txt.ProgLang == txt.Language.EN ? "EN" : "RU"));
             SW.WriteLine();
             SW.WriteLine();
@@ -760,7 +759,7 @@ namespace PelviVio
 
         /// <summary>
         /// The platform values 4, 6 and 128 are all treated as Linux, which switches the port-name
-        /// check to "/DEV/TTY".
+        /// check to "/dev/tty".
         /// </summary>
         static public bool IsLinux()
         {

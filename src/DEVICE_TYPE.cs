@@ -1,0 +1,8 @@
+namespace PelviVio
+{
+    public enum DEVICE_TYPE
+    {
+        BELMEVAN_R1,
+        UNKNOWN,
+    }
+}
