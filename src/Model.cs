@@ -358,6 +358,9 @@ namespace PelviVio
             // 125 registers is the most one Modbus function 3 reply can carry, so one buffer
             // serves every request.
             UInt16[] data = new UInt16[125];
+            // A good reply marks the device connected at once (MbUpdateRegMap), so a change is
+            // judged against the state before this turn.
+            bool wasConnected = d.IsConnected();
 
             // Reads keep going for this device only while each reply arrives and the register map
             // accepts it; the first failed or rejected read ends the turn.
@@ -411,7 +414,7 @@ namespace PelviVio
             }
             d.UpdateConnectionStatus(!retCom);
             // The connection event fires only on a change of state, not on every poll.
-            if (d.IsConnectionStatusChanged())
+            if (d.IsConnected() != wasConnected)
             {
                 DeviceConnectionStatusChanged(d.Id, d.IsConnected());
             }
