@@ -115,14 +115,20 @@ namespace PelviVio.Tests
             public readonly List<int> Ids = new List<int>();
             public readonly ConcurrentDictionary<int, IDeviceData> Data = new ConcurrentDictionary<int, IDeviceData>();
             public readonly ConcurrentQueue<KeyValuePair<int, bool>> Status = new ConcurrentQueue<KeyValuePair<int, bool>>();
-            public readonly ConcurrentQueue<string> ComStatus = new ConcurrentQueue<string>();
+            /// <summary>Requests sent and not answered when each status event came.</summary>
+            public readonly ConcurrentQueue<int> Unanswered = new ConcurrentQueue<int>();
+            string comStatus = "";
 
             public PolledModel(SensorStub stub, params byte[] addresses)
             {
                 Model.NewDeviceAdded += (id, type) => Ids.Add(id);
                 Model.DeviceDataChanged += (id, data) => Data[id] = data;
-                Model.DeviceConnectionStatusChanged += (id, connected) => Status.Enqueue(new KeyValuePair<int, bool>(id, connected));
-                Model.ComStatusChanged += (connected, text) => ComStatus.Enqueue(text);
+                Model.ComStatusChanged += (connected, text) => comStatus = text;
+                Model.DeviceConnectionStatusChanged += (id, connected) =>
+                {
+                    Unanswered.Enqueue(Counter(comStatus, "Tx") - Counter(comStatus, "Rx"));
+                    Status.Enqueue(new KeyValuePair<int, bool>(id, connected));
+                };
                 Model.SetCom(stub.Port);
                 for (int i = 0; i < addresses.Length; i++)
                 {
@@ -177,12 +183,11 @@ namespace PelviVio.Tests
                 stub.Resume();
                 Ui.WaitFor(() => polled.Status.Count == 3);
                 Assert.Equal(new[] { true, false, true }, polled.Status.Select(s => s.Value));
-                // Tx=N Rx=M: the sensor was shown disconnected only after four unanswered requests.
-                string atDisconnect = polled.ComStatus.First(s => Counter(s, "Tx") - Counter(s, "Rx") >= 4);
-                Assert.NotNull(atDisconnect);
+                Assert.Equal(4, polled.Unanswered.ElementAt(1));
             }
         }
 
+        /// <summary>A count from the status text "... Tx=N Rx=M".</summary>
         static int Counter(string status, string name)
         {
             string part = status.Split(' ').First(p => p.StartsWith(name + "="));
