@@ -58,13 +58,14 @@ namespace PelviVio
             // curGraphs are meant to show up there without another call.
             mainView.UpdateGraphColors(curGraphs);
 
-            // If the config file cannot be read, only the port name is set to COM1. The other port
-            // fields keep whatever the model returns.
+            // If the config file cannot be read, only the port name is set to the first serial port,
+            // /dev/ttyS0 on Linux and COM1 elsewhere, a name that ReadConfig accepts when the file
+            // written on closing is read back. The other port fields keep whatever the model returns.
             if (!model.ReadConfig("PelviVio.conf"))
             {
                 COM_PORT_SETTINGS tmp = model.GetCom();
 
-                tmp.portName = "COM1";
+                tmp.portName = Model.IsLinux() ? "/dev/ttyS0" : "COM1";
 
                 model.SetCom(tmp);
             }

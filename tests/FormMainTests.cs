@@ -70,6 +70,12 @@ namespace PelviVio.Tests
                 Assert.True(Model.IsLocked);
             });
             Assert.Contains("Lang = EN", File.ReadAllText(Path.Combine(dir, "PelviVio.conf")));
+            // The file the program wrote on closing is read back at the next start without an error box.
+            string message = null;
+            using (Ui.AnswerMessageBox(DialogResult.OK, text => message = text))
+            {
+                Assert.True(new Model().ReadConfig(Path.Combine(dir, "PelviVio.conf")), message);
+            }
         }
 
         [Fact]

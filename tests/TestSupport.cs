@@ -87,8 +87,8 @@ namespace PelviVio.Tests
     {
         static Exception failure;
 
-        /// <summary>Runs act once on the first visible form that match accepts.</summary>
-        public static void Answer(Func<Form, bool> match, Action<Form> act)
+        /// <summary>Runs act once on the first visible form that match accepts; dispose the timer to drop it.</summary>
+        public static System.Windows.Forms.Timer Answer(Func<Form, bool> match, Action<Form> act)
         {
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
             timer.Tick += (s, e) =>
@@ -108,6 +108,7 @@ namespace PelviVio.Tests
                 }
             };
             timer.Start();
+            return timer;
         }
 
         public static void Answer<T>(Action<T> act) where T : Form
@@ -116,9 +117,9 @@ namespace PelviVio.Tests
         }
 
         /// <summary>Answers the next message box and hands its text to seen.</summary>
-        public static void AnswerMessageBox(DialogResult result, Action<string> seen)
+        public static System.Windows.Forms.Timer AnswerMessageBox(DialogResult result, Action<string> seen)
         {
-            Answer(f => f.GetType().Name == "MessageBoxForm", f =>
+            return Answer(f => f.GetType().Name == "MessageBoxForm", f =>
             {
                 seen((string)Field(f, "msgbox_text"));
                 f.DialogResult = result;
