@@ -240,6 +240,7 @@ namespace PelviVio
                 case DEV_VARS.VAR_ID.BASE_ADR:
                 case DEV_VARS.VAR_ID.BASE_BAUDRATE:
                 case DEV_VARS.VAR_ID.BASE_SERIAL_NUMBER:
+                case DEV_VARS.VAR_ID.SENS_GAS:
                 case DEV_VARS.VAR_ID.SET_FACTORY:
                 case DEV_VARS.VAR_ID.LIMIT1:
                 case DEV_VARS.VAR_ID.LIMIT2:
@@ -615,6 +616,8 @@ namespace PelviVio
                             try
                             {
                                 float val = Convert.ToSingle(window.textBoxValue.Text);
+                                // It is sent in thousandths in one register, so only 0..65.535 fits.
+                                if ((val < 0) || (Math.Round(val * 1000) > ushort.MaxValue)) throw new OverflowException();
                                 // The entered value is stored in the shared static gases table
                                 // before anything is sent, so the edit persists for this gas id
                                 // across all BelmevanR1 instances. The write below reads it back from
@@ -643,6 +646,7 @@ namespace PelviVio
                             try
                             {
                                 float val = Convert.ToSingle(window.textBoxValue.Text);
+                                if ((val < 0) || (Math.Round(val * 1000) > ushort.MaxValue)) throw new OverflowException();
                                 SetGasMax(gasId, val);
                             }
                             catch
@@ -673,8 +677,8 @@ namespace PelviVio
                 case DEV_VARS.VAR_ID.CALIB_MED:
                     item.startAdr = (ushort)(REGISTER_WRITE.CALIB_MED);
                     // The concentration is sent in thousandths of the displayed volume unit,
-                    // rounded. For example, 2.2 becomes 2200, and 4.19 becomes 4190. Values above
-                    // 65.535 do not fit in the ushort.
+                    // rounded. For example, 2.2 becomes 2200, and 4.19 becomes 4190. The dialog
+                    // above refuses values that do not fit in the ushort.
                     item.values[0] = (ushort)Math.Round(GetGas(gasId).calibMedVol * 1000);
                     break;
                 case DEV_VARS.VAR_ID.CALIB_MAX:

@@ -191,6 +191,14 @@ namespace PelviVio.Tests
                     Ui.Check();
                     Assert.Equal("Порог 1", title);
 
+                    int gas = Row(main, DEV_VARS.VAR_ID.SENS_GAS);
+                    title = null;
+                    Ui.Answer<InputBox>(box => { title = box.Text; box.comboBoxValue.SelectedItem = "12 - Метанол"; box.DialogResult = DialogResult.OK; });
+                    CellClick(grid, 1, gas, MouseButtons.Left);
+                    Ui.Check();
+                    Assert.Equal("Газ", title);
+                    Ui.WaitFor(() => "12 - Метанол".Equals(grid[1, gas].Value));
+
                     Ui.Click(main, "disconnectToolStripMenuItem");
                 });
             }
