@@ -89,7 +89,8 @@ namespace PelviVio {
             for (byte i = 1; i <= 247; i++) {
                 Thread.Sleep(10);
                 lock (locker) {
-                    if (findEnable == false) {
+                    // A scan that Find has replaced since its stop ends here too.
+                    if ((findEnable == false) || (threadFind != Thread.CurrentThread)) {
                         break;
                     }
                     ushort[] val = new ushort[1];
@@ -105,11 +106,13 @@ namespace PelviVio {
 
             }
             // The port opened in StartFind is always closed here, whether the scan ran to 247 or
-            // was stopped.
+            // was stopped, unless a new scan has taken it over.
             lock (locker) {
-                findEnable = false;
-                SetText(txt.GetStr(txt.STR_ID.FIND, lang));
-                mb.Close();
+                if (threadFind == Thread.CurrentThread) {
+                    findEnable = false;
+                    SetText(txt.GetStr(txt.STR_ID.FIND, lang));
+                    mb.Close();
+                }
             }
         }
 
@@ -121,8 +124,8 @@ namespace PelviVio {
                     return;
                 }
             }
-            catch {
-
+            catch (Exception e) {
+                MessageBox.Show(e.Message, txt.GetStr(txt.STR_ID.ERROR, lang));
                 return;
             }
             progressBarFind.Value = 0;
@@ -211,28 +214,32 @@ namespace PelviVio {
                     MessageBox.Show(txt.GetStr(txt.STR_ID.ENTER_ADDRESS, lang), txt.GetStr(txt.STR_ID.ERROR, lang));
                     return;
                 }
-                foreach (var d in dev) {
-                    if (d.adr == add) {
-                        // An address already in the list is ignored without a message.
+                // Taken like one address of a scan, so a running scan waits and keeps its port.
+                lock (locker) {
+                    foreach (var d in dev) {
+                        if (d.adr == add) {
+                            // An address already in the list is ignored without a message.
+                            return;
+                        }
+                    }
+                    bool scanning = mb.IsOpen();
+                    if(!scanning && !mb.Open(port.portName, port.baudrate, 8, port.parity, port.stopBits, port.handshake, out string error)) {
+                        MessageBox.Show(error, txt.GetStr(txt.STR_ID.ERROR, lang));
                         return;
                     }
+                    ushort startReg = DEVICE.DEVICETYPE_REG;
+                    ushort regs = 1;
+                    ushort[] values = new ushort[regs];
+                    if (TrySend(add, startReg, regs, ref values, 3)) {
+                        dev.Add(new DEVICE_STRUCT(add, values[0], 0, true));
+                        AddToList(dev[dev.Count - 1].GetStr(lang));
+                    }
+                    else {
+                        dev.Add(new DEVICE_STRUCT(add,  0, 0, true));
+                        AddToList(dev[dev.Count - 1].GetStr(lang));
+                    }
+                    if (!scanning) mb.Close();
                 }
-                if(!mb.Open(port.portName, port.baudrate, 8, port.parity, port.stopBits, port.handshake, out string error)) {
-                    MessageBox.Show(error, txt.GetStr(txt.STR_ID.ERROR, lang));
-                    return;
-                }
-                ushort startReg = DEVICE.DEVICETYPE_REG;
-                ushort regs = 1;
-                ushort[] values = new ushort[regs];
-                if (TrySend(add, startReg, regs, ref values, 3)) {
-                    dev.Add(new DEVICE_STRUCT(add, values[0], 0, true));
-                    AddToList(dev[dev.Count - 1].GetStr(lang));
-                }
-                else {
-                    dev.Add(new DEVICE_STRUCT(add,  0, 0, true));
-                    AddToList(dev[dev.Count - 1].GetStr(lang));
-                }
-                mb.Close();
             }
 
         }

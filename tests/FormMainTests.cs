@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -207,7 +208,7 @@ namespace PelviVio.Tests
         [Fact]
         public void FindListsTheSensorsOnTheBusAndRefusesABadAddress()
         {
-            using (SensorStub stub = new SensorStub("1", "3"))
+            using (SensorStub stub = new SensorStub("1", "3", "12"))
             {
                 txt.ProgLang = txt.Language.EN;
                 FormFind find = new FormFind();
@@ -218,20 +219,35 @@ namespace PelviVio.Tests
                 {
                     CheckedListBox list = Ui.Field<CheckedListBox>(form, "checkedListBoxDevices");
                     Ui.WaitFor(() => Ui.Field<ProgressBar>(form, "progressBarFind").Value >= 5);
+                    // An address added while the scan runs leaves the scan its port.
+                    Ui.Answer<InputBox>(box => { box.textBoxValue.Text = "200"; box.DialogResult = DialogResult.OK; });
+                    Ui.Click(form, "buttonAdd");
+                    Ui.WaitFor(() => list.Items.Contains("12: BELMEVAN-R1"));
+
+                    // Stop and Find again before the old scan sees the stop: the old scan ends and the new one goes on alone.
+                    Thread old = Ui.Field<Thread>(form, "threadFind");
+                    lock (typeof(FormFind).GetField("locker", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))
+                    {
+                        Ui.Click(form, "buttonFind");
+                        Ui.Click(form, "buttonFind");
+                    }
+                    Ui.WaitFor(() => !old.IsAlive);
+                    Ui.WaitFor(() => list.Items.Contains("12: BELMEVAN-R1"));
                     Ui.Click(form, "buttonFind");
                     Ui.WaitFor(() => Ui.Field<Button>(form, "buttonFind").Text == "Find");
-                    Assert.Equal(new object[] { "1: BELMEVAN-R1", "3: BELMEVAN-R1" }, list.Items.Cast<object>());
+                    Assert.Equal(new object[] { "1: BELMEVAN-R1", "3: BELMEVAN-R1", "12: BELMEVAN-R1" }, list.Items.Cast<object>());
 
                     Ui.Answer<InputBox>(box => { box.textBoxValue.Text = "300"; box.DialogResult = DialogResult.OK; });
                     Ui.AnswerMessageBox(DialogResult.OK, text => message = text);
                     Ui.Click(form, "buttonAdd");
-                    Assert.Equal(2, list.Items.Count);
+                    Assert.Equal(3, list.Items.Count);
                     Ui.Click(form, "buttonOk");
                 });
-                Assert.Equal(DialogResult.OK, find.ShowDialog());
+                DialogResult result = find.ShowDialog();
                 Ui.Check();
+                Assert.Equal(DialogResult.OK, result);
                 Assert.Equal("Enter address", message);
-                Assert.Equal(new byte[] { 1, 3 }, find.GetDevList().ConvertAll(d => d.adr));
+                Assert.Equal(new byte[] { 1, 3, 12 }, find.GetDevList().ConvertAll(d => d.adr));
             }
         }
 
