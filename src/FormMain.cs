@@ -161,7 +161,7 @@ namespace PelviVio {
         }
 
         /// <summary>
-        /// The model clears the list it handed out when the next set comes, so a copy is kept.
+        /// The rows are built on the UI thread from a copy taken here, as the set was sent.
         /// </summary>
         public void UpdateVarset(DEV_VARS.VAR_SET varset, List<DEV_VARS.VAR_ID> vars) {
             List<DEV_VARS.VAR_ID> copy = new List<DEV_VARS.VAR_ID>(vars);

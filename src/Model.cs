@@ -435,6 +435,9 @@ namespace PelviVio
                     if ((pollCnt * 50) >= pollInterval)
                     {
                         pollCnt = 0;
+                        // Devices cleared and fewer added can leave the index past the end; polling
+                        // then goes on from the first device.
+                        if (devInd >= dev.Count) devInd = 0;
                         if (dev[devInd].visible)
                         {
                             // Queued writes take priority: a device with pending writes gets no
@@ -476,9 +479,9 @@ namespace PelviVio
 
         public void UpdateVarset(DEV_VARS.VAR_SET varset, List<DEV_VARS.VAR_ID> vars = null)
         {
-            // The list is cleared before the reference is replaced; with USER the caller's list is
-            // used directly and EXTENDED_VIEW may be appended to it.
-            mainViewVars.Clear();
+            // A new list replaces the one handed out before, which its holders keep as it was; with
+            // USER the caller's list is used directly and EXTENDED_VIEW may be appended to it.
+            mainViewVars = new List<DEV_VARS.VAR_ID>();
             if (varset != DEV_VARS.VAR_SET.USER)
             {
                 mainViewVars = DEV_VARS.GetVarset(varset);

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Ports;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -77,8 +78,14 @@ namespace PelviVio.Tests
             Assert.Equal(shortSet, handedOut[0]);
             Assert.Equal(shortSet, handedOut[1]);
 
-            model.UpdateVarset(DEV_VARS.VAR_SET.USER, new List<DEV_VARS.VAR_ID> { DEV_VARS.VAR_ID.TEMPERATURE, DEV_VARS.VAR_ID.EXTENDED_VIEW });
+            List<DEV_VARS.VAR_ID> user = new List<DEV_VARS.VAR_ID> { DEV_VARS.VAR_ID.TEMPERATURE, DEV_VARS.VAR_ID.EXTENDED_VIEW };
+            model.UpdateVarset(DEV_VARS.VAR_SET.USER, user);
             Assert.Equal(new List<DEV_VARS.VAR_ID> { DEV_VARS.VAR_ID.TEMPERATURE, DEV_VARS.VAR_ID.EXTENDED_VIEW }, handedOut[2]);
+            // The same list passed again keeps its entries, and the next set leaves the list handed out before as it was.
+            model.UpdateVarset(DEV_VARS.VAR_SET.USER, user);
+            Assert.Equal(handedOut[2], handedOut[3]);
+            model.UpdateVarset(DEV_VARS.VAR_SET.SHORT);
+            Assert.Equal(handedOut[2], user);
         }
 
         [Fact]
@@ -167,6 +174,19 @@ namespace PelviVio.Tests
                 Assert.Equal("4242", polled.Str(1, DEV_VARS.VAR_ID.BASE_SERIAL_NUMBER));
                 Assert.Equal("9600 bps", polled.Str(1, DEV_VARS.VAR_ID.BASE_BAUDRATE));
                 Ui.WaitFor(() => polled.Status.Count(s => s.Value) == 2);
+
+                // Stopped while the poll turns to the second sensor, then given only one: polling goes on with it.
+                ManualResetEventSlim stopped = new ManualResetEventSlim();
+                polled.Model.DeviceDataChanged += (id, data) =>
+                {
+                    if ((id == polled.Ids[0]) && !stopped.IsSet) { polled.Model.DisconnectCom(); stopped.Set(); }
+                };
+                Assert.True(stopped.Wait(5000));
+                Thread.Sleep(300);
+                polled.Model.ClearDevices();
+                polled.Model.AddDevice(new DEVICE_STRUCT(2, 0, 0, true), 0);
+                Assert.True(polled.Model.ConnectCom());
+                Assert.Equal("12 - Metanol", polled.Str(2, DEV_VARS.VAR_ID.SENS_GAS));
             }
         }
 
