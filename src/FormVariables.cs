@@ -146,7 +146,7 @@ namespace PelviVio
     private void UpdateListBox(int selectedIndex) {
       if (selectedIndex < 0) { selectedIndex = 0; }
       this.listBoxSelectedVars.Items.Clear();
-      foreach (VAR var in this.vars) { this.listBoxSelectedVars.Items.Add(var.GetName(PelviVio.txt.ProgLang)); }
+      foreach (VAR var in this.vars) { this.listBoxSelectedVars.Items.Add(var.GetName(this.lang)); }
       // Throws for an empty list or an index past the end. Items were just cleared, so nothing
       // stays selected then.
       try { this.listBoxSelectedVars.SelectedIndex = selectedIndex; }
@@ -168,7 +168,7 @@ namespace PelviVio
         this.buttonRemOne.Enabled = true;
         if (this.listBoxSelectedVars.SelectedIndex == 0) {
           this.buttonUp.Enabled = false;
-          this.buttonDown.Enabled = true;
+          this.buttonDown.Enabled = (this.listBoxSelectedVars.Items.Count > 1);
         }
         else if (this.listBoxSelectedVars.SelectedIndex == this.listBoxSelectedVars.Items.Count - 1) {
           this.buttonUp.Enabled = true;

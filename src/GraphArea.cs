@@ -135,9 +135,11 @@ namespace PelviVio
               if (!next.isFirst) { allMesh.DrawLine(pen, ConvertPoint(previos), ConvertPoint(next)); }
             }
           }
+          pen.Dispose();
         }
       }
       this.DrawMesh(ref allMesh, this.fullWidth, this.fullHeight);
+      allMesh.Dispose();
       return result;
     }
 

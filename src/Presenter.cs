@@ -294,6 +294,7 @@ namespace PelviVio
                                 curGraphs.Add(devId, var, sensNum, picker.Color);
                             }
                         }
+                        picker.Dispose();
                     }
                 }
             }
